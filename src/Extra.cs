@@ -1,0 +1,74 @@
+namespace Utilities
+{
+    using System;
+
+    public class Extra
+    {
+        public static string randomPassword()
+        {
+
+            char[] a = new char[6];
+            var ele = "";
+            var rng = new System.Security.Cryptography.RNGCryptoServiceProvider();
+
+            for (int i = 0; i < 6; i++)
+            {
+                {
+                    switch (NextNumber(rng, 3) + 1)
+                    {
+                        case 1: char b = (char)(NextNumber(rng, 10) + 48); a[i] = b; break;
+                        case 2: char c = (char)(NextNumber(rng, 26) + 65); a[i] = c; break;
+                        case 3: char d = (char)(NextNumber(rng, 26) + 97); a[i] = d; break;
+                    }
+                }
+            }
+            foreach (var item in a)
+            {
+                ele += item;
+            }
+
+            return ele;
+        }
+
+        private static int NextNumber(System.Security.Cryptography.RandomNumberGenerator rng, int max)
+        {
+            var buffer = new byte[4];
+            rng.GetBytes(buffer);
+            return (int)(BitConverter.ToUInt32(buffer, 0) % (uint)max);
+        }
+
+        public static string ToMD5(string password)
+        {
+            var md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
+            var md5data = md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(password));
+
+            var sb = new System.Text.StringBuilder();
+            foreach (var i in md5data)
+                sb.Append(string.Format("{0:x2}", i));
+            return sb.ToString();
+        }
+
+        public static void SendPass(string toMail, string username, string password)
+        {
+
+            var mailClient = new System.Net.Mail.SmtpClient("smtp.gmail.com", 587);
+            mailClient.EnableSsl = true;
+            var mailSenderAddress = new System.Net.Mail.MailAddress("sender@mail.example", "FENLENIX");
+            var mailReceiverAddress = new System.Net.Mail.MailAddress(toMail, "Candidate");
+            var mailMsg = new System.Net.Mail.MailMessage(mailSenderAddress, mailReceiverAddress);
+
+            mailMsg.Body = "This is your username : " + username + "\nThis is your password :" + password;
+            mailMsg.Subject = "WELCOME TO FENLENIX";
+            System.Net.NetworkCredential networkCredential = new System.Net.NetworkCredential("sender@mail.example", "<smtp-password>", "");
+            mailClient.Credentials = networkCredential;
+            try
+            {
+                mailClient.Send(mailMsg);
+            }
+            catch
+            {
+            }
+
+        }
+    }
+}
