@@ -51,7 +51,7 @@ namespace Utilities
         public static void SendPass(string toMail, string username, string password)
         {
 
-            var mailClient = new System.Net.Mail.SmtpClient("smtp.gmail.com", 587);
+            var mailClient = new System.Net.Mail.SmtpClient(Environment.GetEnvironmentVariable("SMTP_HOST") ?? "smtp.gmail.com", 587);
             mailClient.EnableSsl = true;
             var mailSenderAddress = new System.Net.Mail.MailAddress("sender@mail.example", "FENLENIX");
             var mailReceiverAddress = new System.Net.Mail.MailAddress(toMail, "Candidate");
