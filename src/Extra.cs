@@ -51,15 +51,15 @@ namespace Utilities
         public static void SendPass(string toMail, string username, string password)
         {
 
-            var mailClient = new System.Net.Mail.SmtpClient(Environment.GetEnvironmentVariable("SMTP_HOST") ?? "smtp.gmail.com", 587);
+            using var mailClient = new System.Net.Mail.SmtpClient(Environment.GetEnvironmentVariable("SMTP_HOST") ?? "smtp.gmail.com", 587);
             mailClient.EnableSsl = true;
             var mailSenderAddress = new System.Net.Mail.MailAddress("sender@mail.example", "FENLENIX");
             var mailReceiverAddress = new System.Net.Mail.MailAddress(toMail, "Candidate");
-            var mailMsg = new System.Net.Mail.MailMessage(mailSenderAddress, mailReceiverAddress);
+            using var mailMsg = new System.Net.Mail.MailMessage(mailSenderAddress, mailReceiverAddress);
 
             mailMsg.Body = "This is your username : " + username + "\nThis is your password :" + password;
             mailMsg.Subject = "WELCOME TO FENLENIX";
-            System.Net.NetworkCredential networkCredential = new System.Net.NetworkCredential("sender@mail.example", "<smtp-password>", "");
+            System.Net.NetworkCredential networkCredential = new System.Net.NetworkCredential("sender@mail.example", Environment.GetEnvironmentVariable("SMTP_PASSWORD") ?? "<smtp-password>", "");
             mailClient.Credentials = networkCredential;
             try
             {

@@ -1,6 +1,6 @@
-// Stand-in for the SMTP server that SendPass uses (smtp.gmail.com:587), unreachable here. Listens
-// on 127.0.0.1:587, offers STARTTLS with a self-signed certificate for localhost, then requires
-// AUTH LOGIN (any non-empty user and password), and keeps and prints each message it receives.
+// Stand-in for SendPass's unreachable SMTP server (smtp.gmail.com:587): on 127.0.0.1:587, STARTTLS
+// with a self-signed localhost certificate, AUTH LOGIN (any non-empty user and password); keeps
+// and prints each message, and the last password.
 namespace Utilities.Stubs
 {
     using System;
@@ -11,11 +11,12 @@ namespace Utilities.Stubs
     using System.Threading.Tasks;
     using SmtpServer.Protocol;
 
-    public class SmtpStub : SmtpServer.Storage.IMessageStore, IDisposable
+    public class SmtpStub : IDisposable
     {
         public readonly X509Certificate2 Certificate;
-        public readonly System.Collections.Generic.List<string> Messages = new();
+        public readonly Mailbox Messages = new();
         public readonly Task Running;
+        public string Password;
         readonly CancellationTokenSource stop = new();
         readonly SmtpServer.SmtpServer server;
 
@@ -33,24 +34,28 @@ namespace Utilities.Stubs
                     .Certificate(Certificate).AllowUnsecureAuthentication(false).AuthenticationRequired())
                 .Build();
             var services = new SmtpServer.ComponentModel.ServiceProvider();
-            services.Add(this);
-            services.Add(new SmtpServer.Authentication.DelegatingUserAuthenticator((user, password) => user != "" && password != ""));
+            services.Add(Messages);
+            services.Add(new SmtpServer.Authentication.DelegatingUserAuthenticator((user, password) => user != "" && (Password = password) != ""));
             server = new SmtpServer.SmtpServer(options, services);
             Running = server.StartAsync(stop.Token);
-        }
-
-        public Task<SmtpResponse> SaveAsync(SmtpServer.ISessionContext context, SmtpServer.IMessageTransaction transaction, ReadOnlySequence<byte> buffer, CancellationToken token)
-        {
-            var message = System.Text.Encoding.UTF8.GetString(buffer.ToArray());
-            Messages.Add(message);
-            Console.WriteLine(message);
-            return Task.FromResult(SmtpResponse.Ok);
         }
 
         public void Dispose()
         {
             stop.Cancel();
             server.ShutdownTask.Wait();
+        }
+    }
+
+    // Apart from SmtpStub: SmtpServer disposes the store after each message.
+    public class Mailbox : System.Collections.Generic.List<string>, SmtpServer.Storage.IMessageStore
+    {
+        public Task<SmtpResponse> SaveAsync(SmtpServer.ISessionContext context, SmtpServer.IMessageTransaction transaction, ReadOnlySequence<byte> buffer, CancellationToken token)
+        {
+            var message = System.Text.Encoding.UTF8.GetString(buffer.ToArray());
+            Add(message);
+            Console.WriteLine(message);
+            return Task.FromResult(SmtpResponse.Ok);
         }
     }
 }

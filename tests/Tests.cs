@@ -26,6 +26,7 @@ namespace Utilities.Tests
         public MailTests()
         {
             Environment.SetEnvironmentVariable("SMTP_HOST", "localhost");
+            Environment.SetEnvironmentVariable("SMTP_PASSWORD", "s3cret");
         }
 
         static Stubs.SmtpStub StartTrustedStub()
@@ -44,6 +45,7 @@ namespace Utilities.Tests
             var message = Assert.Single(stub.Messages);
             Assert.Contains("To: \"Candidate\" <new@user.example>", message);
             Assert.Contains("username : newuser=0AThis is your password :Ab3dE9", message);
+            Assert.Equal("s3cret", stub.Password);
         }
 
         [Fact]
