@@ -7,27 +7,25 @@ namespace Utilities
         public static string randomPassword()
         {
 
-            char[] a = new char[6];
-            var ele = "";
+            char[] chars = new char[6];
+            var password = "";
             var rng = new System.Security.Cryptography.RNGCryptoServiceProvider();
 
             for (int i = 0; i < 6; i++)
             {
+                switch (NextNumber(rng, 3) + 1)
                 {
-                    switch (NextNumber(rng, 3) + 1)
-                    {
-                        case 1: char b = (char)(NextNumber(rng, 10) + 48); a[i] = b; break;
-                        case 2: char c = (char)(NextNumber(rng, 26) + 65); a[i] = c; break;
-                        case 3: char d = (char)(NextNumber(rng, 26) + 97); a[i] = d; break;
-                    }
+                    case 1: chars[i] = (char)(NextNumber(rng, 10) + 48); break;
+                    case 2: chars[i] = (char)(NextNumber(rng, 26) + 65); break;
+                    case 3: chars[i] = (char)(NextNumber(rng, 26) + 97); break;
                 }
             }
-            foreach (var item in a)
+            foreach (var item in chars)
             {
-                ele += item;
+                password += item;
             }
 
-            return ele;
+            return password;
         }
 
         private static int NextNumber(System.Security.Cryptography.RandomNumberGenerator rng, int max)
